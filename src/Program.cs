@@ -1,0 +1,13 @@
+namespace HangGliderGame
+{
+    static class Program
+    {
+        static void Main()
+        {
+            using (var game = new Game1())
+            {
+                game.Run();
+            }
+        }
+    }
+}
