@@ -82,6 +82,8 @@ namespace HangGliderGame
         bool isError = false;
         bool loadedHighScores;
         object stateObj;
+        // The high-score server; HIGHSCORES_URL points the game at another one.
+        string highscoresUrl = Environment.GetEnvironmentVariable("HIGHSCORES_URL") ?? "http://highscores.example/HangGlider/submit.php";
 
         private static Random rand = new Random();
 
@@ -414,7 +416,7 @@ namespace HangGliderGame
             // The name is URL-escaped because the body is form-encoded. The score is read from
             // lastScore, because score is reset to 0 right after RequestText.
             postData = "Name=" + Uri.EscapeDataString(name ?? "") + "&Score=" + lastScore.ToString() + "&From=winPhone7";
-            SendPost("http://highscores.example/HangGlider/submit.php");
+            SendPost(highscoresUrl);
         }
 
         /// <summary>
@@ -842,7 +844,7 @@ namespace HangGliderGame
                                     // table. The reply goes through the same parser in
                                     // GetResponseCallback.
                                     postData = "From=winPhone7";
-                                    SendPost("http://highscores.example/HangGlider/submit.php");
+                                    SendPost(highscoresUrl);
                                 }
                                 if (touchCollection[0].Position.X >= 285 && touchCollection[0].Position.X <= 505 && touchCollection[0].Position.Y >= 375 && touchCollection[0].Position.Y <= 415)
                                 {
