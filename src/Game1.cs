@@ -245,32 +245,44 @@ namespace HangGliderGame
             theRequest.ContentType = "application/x-www-form-urlencoded";
 
             //Begin The Request asynchronously.  A callback is provided to handle the Request Stream.
+            // The post data is taken now, so a later SendPost can't replace it before the callback
+            // writes it.
 
-            theRequest.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), theRequest);
+            string data = postData;
+            theRequest.BeginGetRequestStream(result => GetRequestStreamCallback(result, data), theRequest);
         }
 
         //This is the callback that handles the Request Stream containing the post data
 
-        private void GetRequestStreamCallback(IAsyncResult asynchronousResult)
+        private void GetRequestStreamCallback(IAsyncResult asynchronousResult, string data)
         {
-            // The request object travels through AsyncState, set by SendPost and read again in the
-            // response callback.
-            HttpWebRequest postRequest = (HttpWebRequest)asynchronousResult.AsyncState;
+            // A failure to open the stream shows as the connection error, as in the response
+            // callback, instead of ending the game on this thread.
+            try
+            {
+                // The request object travels through AsyncState, set by SendPost and read again in the
+                // response callback.
+                HttpWebRequest postRequest = (HttpWebRequest)asynchronousResult.AsyncState;
 
-            // End the stream request operation
-            Stream postStream = postRequest.EndGetRequestStream(asynchronousResult);
+                // End the stream request operation
+                Stream postStream = postRequest.EndGetRequestStream(asynchronousResult);
 
-            // Create the post data
-            byte[] byteArray = Encoding.UTF8.GetBytes(postData);
+                // Create the post data
+                byte[] byteArray = Encoding.UTF8.GetBytes(data);
 
-            // Add the post data to the web request
-            postStream.Write(byteArray, 0, byteArray.Length);
-            // The request stream must be closed before BeginGetResponse, or the body is not
-            // finished.
-            postStream.Close();
+                // Add the post data to the web request
+                postStream.Write(byteArray, 0, byteArray.Length);
+                // The request stream must be closed before BeginGetResponse, or the body is not
+                // finished.
+                postStream.Close();
 
-            // Start the web request
-            postRequest.BeginGetResponse(new AsyncCallback(GetResponseCallback), postRequest);
+                // Start the web request
+                postRequest.BeginGetResponse(new AsyncCallback(GetResponseCallback), postRequest);
+            }
+            catch
+            {
+                isError = true;
+            }
         }
 
         /// <summary>
@@ -284,9 +296,9 @@ namespace HangGliderGame
             try
             {
                 HttpWebRequest postRequest = (HttpWebRequest)asynchronousResult.AsyncState;
-                HttpWebResponse myResponse = (HttpWebResponse)postRequest.EndGetResponse(asynchronousResult);
+                using HttpWebResponse myResponse = (HttpWebResponse)postRequest.EndGetResponse(asynchronousResult);
 
-                Stream streamResponse = myResponse.GetResponseStream();
+                using Stream streamResponse = myResponse.GetResponseStream();
                 StreamReader streamRead = new StreamReader(streamResponse);
                 string serverDataTemp = streamRead.ReadToEnd();
 
@@ -308,9 +320,9 @@ namespace HangGliderGame
                 bool isNameVariable = false;
                 bool isScoreVariable = false;
 
-                // Starts a fresh list, so a second reply replaces the table instead of appending
-                // to it.
-                highscoresList = new List<string[]>();
+                // Fills a fresh list and publishes it only when parsing ends, so Draw never walks
+                // a list that is still being filled, and a second reply replaces the table.
+                List<string[]> parsedList = new List<string[]>();
 
                 foreach (char character in serverDataTemp)
                 {
@@ -363,7 +375,7 @@ namespace HangGliderGame
                             // A row is only added when a Score value closes. A Name with no later
                             // Score is dropped, and a Score with no Name is stored with an empty
                             // name.
-                            highscoresList.Add(new[] { Name, Score });
+                            parsedList.Add(new[] { Name, Score });
                             Name = "";
                             Score = "";
                             isScoreVariable = false;
@@ -374,6 +386,7 @@ namespace HangGliderGame
                         }
                     }
                 }
+                highscoresList = parsedList;
                 // Set even when no rows were parsed. Draw then shows the "no highscores yet"
                 // message instead of the loading text.
                 loadedHighScores = true;
@@ -451,6 +464,9 @@ namespace HangGliderGame
                     score = 0;
                     gliderSpeed = 2;
                     gliderPos = new Vector2(10, 5);
+                    gliderJump = false;
+                    gliderFall = false;
+                    hoopStreak = 0;
                     if (hoops.Count > 0)
                     {
                         // Clearing the hoops means the next run starts with generateHoop at X 800
@@ -480,6 +496,9 @@ namespace HangGliderGame
                     score = 0;
                     gliderSpeed = 2;
                     gliderPos = new Vector2(10, 5);
+                    gliderJump = false;
+                    gliderFall = false;
+                    hoopStreak = 0;
                     if (hoops.Count > 0)
                     {
                         hoops.RemoveRange(0, hoops.Count);
@@ -637,6 +656,7 @@ namespace HangGliderGame
                     if (hoops[i].hoopPos.X <= 0 - h1Texture.Width)
                     {
                         hoops.RemoveAt(i);
+                        i--;
                         hoopStreak = hoopStreak + 1;
                     }
                 }
@@ -840,6 +860,7 @@ namespace HangGliderGame
                                     touchDown = false;
 
                                     highscores = true;
+                                    isError = false;
                                     // A post with no name or score is treated as a request for the
                                     // table. The reply goes through the same parser in
                                     // GetResponseCallback.

@@ -53,8 +53,14 @@ namespace HangGlider.Tests
             Assert.Equal(480 - 60 - 5, Driver.Get<Vector2>(game, "gliderPos").Y);
             Driver.Release(game);
 
+            // A fall under way and the streak at top speed do not carry into the next run.
+            Driver.Set(game, "gliderFall", true);
+            Driver.Set(game, "gliderFallHeight", 480);
+            Driver.Set(game, "gliderSpeed", 5);
+            Driver.Set(game, "hoopStreak", 30);
             Driver.Back(game);
             Assert.False(Driver.Get<bool>(game, "gamePlay"));
+            Assert.Equal(2, Driver.Get<int>(game, "gliderSpeed"));
             Assert.All(Driver.Get<List<Game1.Hoop>>(game, "hoops"), left => Assert.Equal(800, left.hoopPos.X));
             Assert.Equal(new Vector2(10, 5), Driver.Get<Vector2>(game, "gliderPos"));
         }
@@ -110,11 +116,18 @@ namespace HangGlider.Tests
             Driver.Tap(game, 390, 285);
             Driver.Set(game, "score", 42);
             Driver.Set(game, "gameOver", true);
+            Driver.Set(game, "gliderFall", true);
+            Driver.Set(game, "gliderFallHeight", 480);
+            Driver.Set(game, "gliderSpeed", 5);
+            Driver.Set(game, "hoopStreak", 30);
             Console.SetIn(new StringReader("Ann\n"));
 
+            // Tapped while the glider still falls: the next run starts at the top and speed 2.
             Driver.Tap(game, 400, 270);
 
             Assert.False(Driver.Get<bool>(game, "gamePlay"));
+            Assert.Equal(new Vector2(10, 5), Driver.Get<Vector2>(game, "gliderPos"));
+            Assert.Equal(2, Driver.Get<int>(game, "gliderSpeed"));
             Assert.True(Driver.RunUntil(game, () => Driver.Get<bool>(game, "loadedHighScores")));
             Assert.Contains("<a name=\"Name\">Ann</a> <a name=\"Score\">42</a> ", server.Post("From=test"));
         }
