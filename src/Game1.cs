@@ -240,7 +240,7 @@ namespace HangGliderGame
         private void SendPost(String url)
         {
             // Create Request
-            HttpWebRequest theRequest = (HttpWebRequest)WebRequest.Create((url));
+            HttpWebRequest theRequest = (HttpWebRequest)WebRequest.Create(url);
             theRequest.Method = "POST";
             theRequest.ContentType = "application/x-www-form-urlencoded";
 
@@ -424,8 +424,7 @@ namespace HangGliderGame
         {
             // The result is null when the player cancels the keyboard. The name ?? "" check below
             // handles that, so an empty name is still submitted.
-            string inputText = Guide.EndShowKeyboardInput(result);
-            name = inputText;
+            name = Guide.EndShowKeyboardInput(result);
             // The name is URL-escaped because the body is form-encoded. The score is read from
             // lastScore, because score is reset to 0 right after RequestText.
             postData = "Name=" + Uri.EscapeDataString(name ?? "") + "&Score=" + lastScore.ToString() + "&From=winPhone7";
@@ -708,7 +707,7 @@ namespace HangGliderGame
                         // Saves the offset between the finger and the glider's top, so the glider
                         // does not jump to the finger.
                         originalGliderPos = new Vector2((int)gliderPos.X, (int)gliderPos.Y);
-                        lastTouchPoint = (Vector2)touchCollection[0].Position;
+                        lastTouchPoint = touchCollection[0].Position;
                     }
                 }
                 else
@@ -721,7 +720,7 @@ namespace HangGliderGame
                             // only ever moves the glider down.
                             if (touchCollection[0].Position.Y >= lastTouchPoint.Y)
                             {
-                                lastTouchPoint = (Vector2)touchCollection[0].Position;
+                                lastTouchPoint = touchCollection[0].Position;
                                 // The new Y is the finger Y minus the grab offset. It is clamped
                                 // between 5 and 480 minus the glider height minus 5.
                                 if (touchCollection[0].Position.Y - System.Math.Abs(originalTouchPoint.Y - originalGliderPos.Y) > 5 && touchCollection[0].Position.Y - System.Math.Abs(originalTouchPoint.Y - originalGliderPos.Y) < 480 - gliderTexture.Height - 5)
