@@ -391,12 +391,10 @@ namespace HangGliderGame
                 // message instead of the loading text.
                 loadedHighScores = true;
             }
-            #region CATCH BLOCK
             catch
             {
                 isError = true;
             }
-            #endregion
         }
 
         private void RequestText(int score)
