@@ -234,8 +234,8 @@ namespace HangGliderGame
         }
 
         /// <summary>
-        /// Every online action POSTs the current postData field to this URL. The field is read
-        /// later, on a background callback, so it must be set before this call.
+        /// Every online action POSTs the current postData field to this URL, so the field must be
+        /// set before this call.
         /// </summary>
         private void SendPost(String url)
         {
@@ -245,9 +245,9 @@ namespace HangGliderGame
             theRequest.ContentType = "application/x-www-form-urlencoded";
 
             //Begin The Request asynchronously.  A callback is provided to handle the Request Stream.
+
             // The post data is taken now, so a later SendPost can't replace it before the callback
             // writes it.
-
             string data = postData;
             theRequest.BeginGetRequestStream(result => GetRequestStreamCallback(result, data), theRequest);
         }
